@@ -501,6 +501,7 @@ namespace NAVDefSetup
 			this.txtRetrySequence.TabIndex = 12;
 			this.txtRetrySequence.Text = "";
 			this.txtRetrySequence.Validating += new System.ComponentModel.CancelEventHandler(this.PositiveInteger_Validating);
+			this.txtRetrySequence.Validated += new System.EventHandler(this.TextBox_Validated);
 			this.txtRetrySequence.TextChanged += new System.EventHandler(this.textbox_TextChanged);
 			// 
 			// lblRetrySequence
@@ -535,6 +536,7 @@ namespace NAVDefSetup
 			this.txtRetryLimit.TabIndex = 9;
 			this.txtRetryLimit.Text = "";
 			this.txtRetryLimit.Validating += new System.ComponentModel.CancelEventHandler(this.PositiveInteger_Validating);
+			this.txtRetryLimit.Validated += new System.EventHandler(this.TextBox_Validated);
 			this.txtRetryLimit.TextChanged += new System.EventHandler(this.textbox_TextChanged);
 			// 
 			// lblRetryLimit
@@ -569,6 +571,7 @@ namespace NAVDefSetup
 			this.txtCheckSequence.TabIndex = 6;
 			this.txtCheckSequence.Text = "";
 			this.txtCheckSequence.Validating += new System.ComponentModel.CancelEventHandler(this.PositiveInteger_Validating);
+			this.txtCheckSequence.Validated += new System.EventHandler(this.TextBox_Validated);
 			this.txtCheckSequence.TextChanged += new System.EventHandler(this.textbox_TextChanged);
 			// 
 			// lblCheckSequence
@@ -699,6 +702,7 @@ namespace NAVDefSetup
 			this.txtProxyPort.TabIndex = 2;
 			this.txtProxyPort.Text = "";
 			this.txtProxyPort.Validating += new System.ComponentModel.CancelEventHandler(this.PositiveInteger_Validating);
+			this.txtProxyPort.Validated += new System.EventHandler(this.TextBox_Validated);
 			this.txtProxyPort.TextChanged += new System.EventHandler(this.textbox_TextChanged);
 			// 
 			// lblPort
@@ -900,6 +904,7 @@ namespace NAVDefSetup
 			this.txtMailTo.TabIndex = 21;
 			this.txtMailTo.Text = "";
 			this.txtMailTo.Validating += new System.ComponentModel.CancelEventHandler(this.MailAddress_Validating);
+			this.txtMailTo.Validated += new System.EventHandler(this.TextBox_Validated);
 			this.txtMailTo.TextChanged += new System.EventHandler(this.textbox_TextChanged);
 			// 
 			// lblMailTo
@@ -924,6 +929,7 @@ namespace NAVDefSetup
 			this.txtMailFrom.TabIndex = 20;
 			this.txtMailFrom.Text = "";
 			this.txtMailFrom.Validating += new System.ComponentModel.CancelEventHandler(this.MailAddress_Validating);
+			this.txtMailFrom.Validated += new System.EventHandler(this.TextBox_Validated);
 			this.txtMailFrom.TextChanged += new System.EventHandler(this.textbox_TextChanged);
 			// 
 			// lblMailFrom
@@ -1431,8 +1437,7 @@ namespace NAVDefSetup
 			if (!ValueChecker.IsMailAddress(((TextBox)sender).Text))
 			{
 				errorProvider.SetError((TextBox)sender, "メールアドレス形式");
-				// Cancelling keeps focus in this box until the value is valid or emptied. Because
-				// TextBox_Validated is never attached, the error icon set here is never cleared.
+				// Cancelling keeps focus in this box until the value is valid or emptied.
 				e.Cancel = true;
 			}
 		}
@@ -1756,9 +1761,7 @@ namespace NAVDefSetup
 
 		public void ExposeBaloon(string message)
 		{
-			// A new NotifyIcon is created on each call and never made visible or disposed.
-			NotifyIcon notifyIcon = new NotifyIcon();
-			notifyIcon.ShowBalloon(1, "NAVDefUpdateService", message, 15000);
+			notifyIcon.ShowBalloonTip(15000, "NAVDefUpdateService", message, ToolTipIcon.Info);
 		}
 
 		public void ExposeVersion(string message)
