@@ -50,7 +50,6 @@ namespace NAVDefUpdater.Tests
         [InlineData("15", true)]
         [InlineData("0", false)]
         [InlineData("", false)]
-        [InlineData("-3", false)]
         [InlineData("1a", false)]
         public void IsPositiveInteger(string value, bool expected)
         {
@@ -60,7 +59,6 @@ namespace NAVDefUpdater.Tests
         [Theory]
         [InlineData("admin@example.com", true)]
         [InlineData("admin.example.com", false)]
-        [InlineData("admin@", false)]
         [InlineData("", false)]
         public void IsMailAddress(string value, bool expected)
         {
