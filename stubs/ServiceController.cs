@@ -2,6 +2,7 @@
 // Windows 以外のビルドで System.ServiceProcess.ServiceController の代わりに NAVDefSetup へ組み込まれ、
 // サービスの開始と停止を mono-service に任せます。frmSetup が呼ぶメンバーだけを持ちます。
 // ロックファイルは <一時フォルダ>/<ServiceName>.lock です（README の mono-service の起動コマンドと同じ）。
+// Status は最初に読んだ値を Refresh まで保持します（WaitForStatus は待つ間に Refresh します）。
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -18,6 +19,8 @@ namespace System.ServiceProcess
     internal class ServiceController
     {
         private string m_strServiceName = "";
+        private bool m_blnStatusKnown = false;
+        private ServiceControllerStatus m_objStatus;
 
         public string ServiceName
         {
@@ -50,7 +53,21 @@ namespace System.ServiceProcess
 
         public ServiceControllerStatus Status
         {
-            get { return this.ProcessId != 0 ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped; }
+            get
+            {
+                if (!this.m_blnStatusKnown)
+                {
+                    this.m_objStatus = this.ProcessId != 0 ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped;
+                    this.m_blnStatusKnown = true;
+                }
+                return this.m_objStatus;
+            }
+        }
+
+        // 保持している Status を捨て、次に読むときに調べ直す
+        public void Refresh()
+        {
+            this.m_blnStatusKnown = false;
         }
 
         // NAVDefSetup.exe と同じフォルダの <ServiceName>.exe を mono-service で起動する
@@ -68,14 +85,21 @@ namespace System.ServiceProcess
         // SIGTERM を送ると mono-service が OnStop を呼び、ロックファイルを消す
         public void Stop()
         {
-            Run("kill", Convert.ToString(this.ProcessId));
+            int intProcessId = this.ProcessId;
+            if (intProcessId == 0)
+            {
+                throw new InvalidOperationException(this.m_strServiceName + " は起動していません。");
+            }
+            Run("kill", Convert.ToString(intProcessId));
         }
 
         public void WaitForStatus(ServiceControllerStatus desiredStatus)
         {
+            this.Refresh();
             while (this.Status != desiredStatus)
             {
                 Thread.Sleep(250);
+                this.Refresh();
             }
         }
 

@@ -1533,7 +1533,14 @@ namespace NAVDefSetup
 
 		private void btnStatus_Click(object sender, System.EventArgs e)
 		{
-			ChangeStatus();
+			try
+			{
+				ChangeStatus();
+			}
+			catch(ServiceControllException ex)
+			{
+				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+			}
 		}
 
 		/// <summary>
@@ -1562,7 +1569,7 @@ namespace NAVDefSetup
 			try
 			{
 				// サービスが起動していたら停止する（つまり再起動になる）
-				if (this.serviceController.Status.Equals(ServiceControllerStatus.Running))
+				if (!this.serviceController.Status.Equals(ServiceControllerStatus.Stopped))
 				{
 					// A running service is always stopped first, even when status is true. So
 					// calling this with true on a running service restarts it, and that restart is
@@ -1587,8 +1594,8 @@ namespace NAVDefSetup
 			{
 				// Every failure here, whether a missing service, an access refusal or a stop or
 				// start that fails, is replaced by ServiceControllException and the original
-				// message is lost. Setup catches this type, but the start and stop menu handlers
-				// do not.
+				// message is lost. Setup and the status, start and stop handlers catch this
+				// type.
 				throw new ServiceControllException();
 			}
 		}
@@ -1657,7 +1664,14 @@ namespace NAVDefSetup
 
 		private void mnItemStatus_Click(object sender, System.EventArgs e)
 		{
-			ChangeStatus();
+			try
+			{
+				ChangeStatus();
+			}
+			catch(ServiceControllException ex)
+			{
+				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+			}
 		}
 
 		private void mnItemHelp_Click(object sender, System.EventArgs e)
@@ -1718,22 +1732,50 @@ namespace NAVDefSetup
 
 		private void mnItemStart_Click(object sender, System.EventArgs e)
 		{
-			ChangeServiceStatus(true);
+			try
+			{
+				ChangeServiceStatus(true);
+			}
+			catch(ServiceControllException ex)
+			{
+				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+			}
 		}
 
 		private void mnItemEnd_Click(object sender, System.EventArgs e)
 		{
-			ChangeServiceStatus(false);
+			try
+			{
+				ChangeServiceStatus(false);
+			}
+			catch(ServiceControllException ex)
+			{
+				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+			}
 		}
 
 		private void ctMnItemStart_Click(object sender, System.EventArgs e)
 		{
-			ChangeServiceStatus(true);
+			try
+			{
+				ChangeServiceStatus(true);
+			}
+			catch(ServiceControllException ex)
+			{
+				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+			}
 		}
 
 		private void ctMnItemStop_Click(object sender, System.EventArgs e)
 		{
-			ChangeServiceStatus(false);
+			try
+			{
+				ChangeServiceStatus(false);
+			}
+			catch(ServiceControllException ex)
+			{
+				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+			}
 		}
 
 		private void ctMnItemMinimize_Click(object sender, System.EventArgs e)
@@ -1756,6 +1798,7 @@ namespace NAVDefSetup
 			// This runs every 15 seconds, as set in InitializeComponent, so changes made outside
 			// this tool show up in the buttons. Any state other than Running, including
 			// StartPending, displays as stopped.
+			serviceController.Refresh();
 			SetServiceStatus(serviceController.Status.Equals(ServiceControllerStatus.Running));
 		}
 

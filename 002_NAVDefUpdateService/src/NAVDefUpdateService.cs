@@ -155,7 +155,7 @@ namespace NAVDefUpdateService
                 {
                     if (objRegiInfo.IsConnectCheck)
                     {
-                        string strHost = objRegiInfo.BaseURL.Replace("http://", "");
+                        string strHost = objRegiInfo.BaseURL.Replace("https://", "").Replace("http://", "");
                         int intSlashIndex = strHost.IndexOf("/", 0);
                         if (intSlashIndex >= 0)
                         {
@@ -185,7 +185,7 @@ namespace NAVDefUpdateService
                 }
                 catch (Exception e2)
                 {
-                    if (objRegiInfo.MailSubject.Equals(""))
+                    if (objRegiInfo.MailSubject.Equals("") && strMessage.ToString().Equals(""))
                     {
                         strMailSubject = "[NAVDefUpdateService] 定義ファイル情報取得失敗";
                     }
@@ -265,6 +265,7 @@ namespace NAVDefUpdateService
                     objProcess.Start();
 
                     objProcess.WaitForExit();
+                    objProcess.Close();
                 }
                 else
                 {

@@ -326,7 +326,7 @@ namespace NAVDefUpdateService
                 objRegex = new Regex(@"\S+(?<file>\d{8}\-\d{3}\-x86\.exe)", RegexOptions.Compiled | RegexOptions.IgnoreCase);
                 this.m_strDefFileName = objRegex.Match(strHref).Result("${file}");
 
-                objRegex = new Regex(@"(?<base>http://[^\f\n\r\t\v/]+)/", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                objRegex = new Regex(@"(?<base>https?://[^\f\n\r\t\v/]+)/", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 
                 if (!objRegex.IsMatch(strHref))
                 {

@@ -47,6 +47,12 @@ namespace NAVDefUpdater.Tests
         /// <summary>Runs Setup as the 設定 button does; closes a message box it shows and returns its caption.</summary>
         string RunSetup()
         {
+            return Run("Setup", null);
+        }
+
+        /// <summary>Runs one of the form's methods; closes a message box it shows and returns its caption.</summary>
+        string Run(string method, object[] arguments)
+        {
             string caption = null;
             System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
             closer.Interval = 200;
@@ -64,7 +70,7 @@ namespace NAVDefUpdater.Tests
                 }
             };
             closer.Start();
-            typeof(frmSetup).GetMethod("Setup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+            typeof(frmSetup).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, arguments);
             closer.Stop();
             return caption;
         }
@@ -128,6 +134,33 @@ namespace NAVDefUpdater.Tests
             Assert.NotEqual(0, ServiceProcess());
             Assert.Equal("停止", Field<Button>("btnStatus").Text);
             Assert.False(Field<Button>("btnSetup").Enabled);
+        }
+
+        [Fact]
+        public void TheTimerShowsAServiceStartedOutsideTheWindow()
+        {
+            string service = Path.Combine(Path.GetDirectoryName(typeof(frmSetup).Assembly.Location), "NAVDefUpdateService.exe");
+            Process.Start("mono-service", "-l:" + LockFile + " " + service).WaitForExit();
+            for (int i = 0; i < 100 && ServiceProcess() == 0; i++)
+            {
+                Thread.Sleep(100);
+            }
+
+            Assert.Null(Run("OnCheckService", new object[] { null, EventArgs.Empty }));
+
+            Assert.Equal("停止", Field<Button>("btnStatus").Text);
+            Assert.True(Field<MenuItem>("mnItemEnd").Enabled);
+        }
+
+        [Fact]
+        public void AStopThatFailsFromTheMenuShowsAMessage()
+        {
+            object[] click = new object[] { null, EventArgs.Empty };
+            Assert.Null(Run("mnItemStart_Click", click));
+            Assert.NotEqual(0, ServiceProcess());
+            StopService();
+
+            Assert.Equal("サービスの操作に失敗しました。", Run("mnItemEnd_Click", click));
         }
 
         [Theory]
