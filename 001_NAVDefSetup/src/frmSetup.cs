@@ -1533,14 +1533,7 @@ namespace NAVDefSetup
 
 		private void btnStatus_Click(object sender, System.EventArgs e)
 		{
-			try
-			{
-				ChangeStatus();
-			}
-			catch(ServiceControllException ex)
-			{
-				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
-			}
+			ChangeStatus();
 		}
 
 		/// <summary>
@@ -1552,11 +1545,11 @@ namespace NAVDefSetup
 			// request.
 			if (this.serviceController.Status.Equals(ServiceControllerStatus.Stopped))
 			{
-				this.ChangeServiceStatus(true);
+				this.OperateService(true);
 			}
 			else
 			{
-				this.ChangeServiceStatus(false);
+				this.OperateService(false);
 			}
 		}
 
@@ -1594,9 +1587,24 @@ namespace NAVDefSetup
 			{
 				// Every failure here, whether a missing service, an access refusal or a stop or
 				// start that fails, is replaced by ServiceControllException and the original
-				// message is lost. Setup and the status, start and stop handlers catch this
-				// type.
+				// message is lost. Setup and OperateService catch this type.
 				throw new ServiceControllException();
+			}
+		}
+
+		/// <summary>
+		/// サービスの開始/停止（失敗したらメッセージを表示する）
+		/// </summary>
+		/// <param name="status">起動/停止</param>
+		private void OperateService(bool status)
+		{
+			try
+			{
+				ChangeServiceStatus(status);
+			}
+			catch(ServiceControllException ex)
+			{
+				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
 			}
 		}
 
@@ -1664,14 +1672,7 @@ namespace NAVDefSetup
 
 		private void mnItemStatus_Click(object sender, System.EventArgs e)
 		{
-			try
-			{
-				ChangeStatus();
-			}
-			catch(ServiceControllException ex)
-			{
-				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
-			}
+			ChangeStatus();
 		}
 
 		private void mnItemHelp_Click(object sender, System.EventArgs e)
@@ -1732,50 +1733,22 @@ namespace NAVDefSetup
 
 		private void mnItemStart_Click(object sender, System.EventArgs e)
 		{
-			try
-			{
-				ChangeServiceStatus(true);
-			}
-			catch(ServiceControllException ex)
-			{
-				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
-			}
+			OperateService(true);
 		}
 
 		private void mnItemEnd_Click(object sender, System.EventArgs e)
 		{
-			try
-			{
-				ChangeServiceStatus(false);
-			}
-			catch(ServiceControllException ex)
-			{
-				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
-			}
+			OperateService(false);
 		}
 
 		private void ctMnItemStart_Click(object sender, System.EventArgs e)
 		{
-			try
-			{
-				ChangeServiceStatus(true);
-			}
-			catch(ServiceControllException ex)
-			{
-				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
-			}
+			OperateService(true);
 		}
 
 		private void ctMnItemStop_Click(object sender, System.EventArgs e)
 		{
-			try
-			{
-				ChangeServiceStatus(false);
-			}
-			catch(ServiceControllException ex)
-			{
-				System.Windows.Forms.MessageBox.Show(this, ex.Message, "サービスの操作に失敗しました。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
-			}
+			OperateService(false);
 		}
 
 		private void ctMnItemMinimize_Click(object sender, System.EventArgs e)
