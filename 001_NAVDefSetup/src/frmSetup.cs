@@ -55,7 +55,7 @@ namespace NAVDefSetup
 		private System.Windows.Forms.Label lblCheckSequence;
 		private System.Windows.Forms.MenuItem menuItem2;
 		private System.Windows.Forms.MenuItem menuItem3;
-		private System.Windows.Forms.TextBox txtSMTMServer;
+		private System.Windows.Forms.TextBox txtSMTPServer;
 		private System.Windows.Forms.Label lblSMTPServer;
 		private System.Windows.Forms.Label lblRetryLimitUnit;
 		private System.Windows.Forms.TextBox txtRetryLimit;
@@ -108,7 +108,7 @@ namespace NAVDefSetup
 		//サービスコントローラ
 		private System.ServiceProcess.ServiceController serviceController;
 		private System.Windows.Forms.MenuItem ctMnItemNormal;
-		//ステータス监视用タイマー
+		//ステータス監視用タイマー
 		private System.Windows.Forms.Timer timer;
 		/// <summary>
 		/// コンストラクタ
@@ -156,7 +156,7 @@ namespace NAVDefSetup
 				SetCredentialStatus(m_objRegiInfo.CredentialSetting);
 
 				//メール情報
-				txtSMTMServer.Text = m_objRegiInfo.SMTPServer;
+				txtSMTPServer.Text = m_objRegiInfo.SMTPServer;
 				txtMailFrom.Text = m_objRegiInfo.MailFrom;
 				txtMailTo.Text = m_objRegiInfo.MailTo;
 				txtMailSubject.Text = m_objRegiInfo.MailSubject;
@@ -263,7 +263,7 @@ namespace NAVDefSetup
 			this.lblSMTPPassword = new System.Windows.Forms.Label();
 			this.txtSMTPUserID = new System.Windows.Forms.TextBox();
 			this.lblSMTPUserID = new System.Windows.Forms.Label();
-			this.txtSMTMServer = new System.Windows.Forms.TextBox();
+			this.txtSMTPServer = new System.Windows.Forms.TextBox();
 			this.lblSMTPServer = new System.Windows.Forms.Label();
 			this.chkMailSetting = new System.Windows.Forms.CheckBox();
 			this.txtMailSubject = new System.Windows.Forms.TextBox();
@@ -758,7 +758,7 @@ namespace NAVDefSetup
 			// grpSMTP
 			// 
 			this.grpSMTP.Controls.Add(this.grpSMTPAuth);
-			this.grpSMTP.Controls.Add(this.txtSMTMServer);
+			this.grpSMTP.Controls.Add(this.txtSMTPServer);
 			this.grpSMTP.Controls.Add(this.lblSMTPServer);
 			this.grpSMTP.Location = new System.Drawing.Point(8, 40);
 			this.grpSMTP.Name = "grpSMTP";
@@ -838,17 +838,17 @@ namespace NAVDefSetup
 			this.lblSMTPUserID.Text = "ユーザID";
 			this.lblSMTPUserID.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 			// 
-			// txtSMTMServer
+			// txtSMTPServer
 			// 
-			this.txtSMTMServer.Font = new System.Drawing.Font("MS UI Gothic", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(128)));
-			this.txtSMTMServer.ImeMode = System.Windows.Forms.ImeMode.Off;
-			this.txtSMTMServer.Location = new System.Drawing.Point(120, 16);
-			this.txtSMTMServer.MaxLength = 100;
-			this.txtSMTMServer.Name = "txtSMTMServer";
-			this.txtSMTMServer.Size = new System.Drawing.Size(250, 20);
-			this.txtSMTMServer.TabIndex = 21;
-			this.txtSMTMServer.Text = "";
-			this.txtSMTMServer.TextChanged += new System.EventHandler(this.textbox_TextChanged);
+			this.txtSMTPServer.Font = new System.Drawing.Font("MS UI Gothic", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(128)));
+			this.txtSMTPServer.ImeMode = System.Windows.Forms.ImeMode.Off;
+			this.txtSMTPServer.Location = new System.Drawing.Point(120, 16);
+			this.txtSMTPServer.MaxLength = 100;
+			this.txtSMTPServer.Name = "txtSMTPServer";
+			this.txtSMTPServer.Size = new System.Drawing.Size(250, 20);
+			this.txtSMTPServer.TabIndex = 21;
+			this.txtSMTPServer.Text = "";
+			this.txtSMTPServer.TextChanged += new System.EventHandler(this.textbox_TextChanged);
 			// 
 			// lblSMTPServer
 			// 
@@ -1272,7 +1272,7 @@ namespace NAVDefSetup
 				if (this.chkMailSetting.Checked)
 				{
 					//メール情報のチェック
-					if (this.txtSMTMServer.Text.Equals(""))
+					if (this.txtSMTPServer.Text.Equals(""))
 					{
 						throw new InvalidException("SMTPサーバが指定されていません。");
 					}
@@ -1366,7 +1366,7 @@ namespace NAVDefSetup
 				m_objRegiInfo.CredentialSetting = this.chkCredentialSetting.Checked;
 
 				//メール情報
-				m_objRegiInfo.SMTPServer = this.txtSMTMServer.Text;
+				m_objRegiInfo.SMTPServer = this.txtSMTPServer.Text;
 				m_objRegiInfo.SMTPAuthSetting = this.chkSMTPAuth.Checked;
 				m_objRegiInfo.SMTPUser = this.txtSMTPUserID.Text;
 				m_objRegiInfo.SMTPPassword = this.txtSMTPPassword.Text;
@@ -1496,7 +1496,7 @@ namespace NAVDefSetup
 		/// <param name="status">入力可能状態</param>
 		private void SetMailSettingStatus(bool status)
 		{
-			this.txtSMTMServer.Enabled = status;
+			this.txtSMTPServer.Enabled = status;
 			this.txtMailTo.Enabled = status;
 			this.txtMailFrom.Enabled = status;
 			this.txtMailSubject.Enabled = status;

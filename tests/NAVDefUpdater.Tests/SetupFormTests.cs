@@ -121,7 +121,7 @@ namespace NAVDefUpdater.Tests
             SetText("txtProxyAddress", "localhost");
             SetText("txtProxyPort", "");
             Field<CheckBox>("chkMailSetting").Checked = true;
-            SetText("txtSMTMServer", "127.0.0.1");
+            SetText("txtSMTPServer", "127.0.0.1");
             SetText("txtMailFrom", "navdef@example.com");
 
             Assert.Null(RunSetup());
