@@ -128,7 +128,6 @@ namespace NAVDefUpdateService
                     File.Delete(m_strDefinitionFilePath);
                 }
 
-                objRegiInfo = new RegiInfo();
                 objRegiInfo.Reader();
 
                 m_objTimer.Interval = objRegiInfo.CheckSequence * 1000 * 60;
